@@ -209,10 +209,10 @@ namespace GeneradorCircuitos
                             return false;
                         }
 
-                        _p2p3x = _p2p3x + p2.p3x;
-                        _p2p3y = _p2p3y + p2.p3y;
                         _p2p4x = _p2p3x + p2.p4x;
                         _p2p4y = _p2p3y + p2.p4y;
+                        _p2p3x = _p2p3x + p2.p3x;
+                        _p2p3y = _p2p3y + p2.p3y;
 
                         puntoL2X = (_p2p3x + p3x + _p2p4x + p4x) / 4;
                         puntoL2Y = (_p2p3y + p3y + _p2p4y + p4y) / 4;

@@ -53,7 +53,7 @@ namespace GeneradorCircuitos
             {
                 formularioPrincipal.voyPorEsteCircuito(cir);
             }
-            int ini = aleatorio.Next(0, 10);
+            int ini = aleatorio.Next(0, 11);
             int seleccion = ini;
             do
             {
