@@ -13,8 +13,8 @@ namespace GeneradorCircuitos
         /// <summary>
         /// One sixteenth of a full turn (pi/8); every piece heading is snapped to this step.
         /// </summary>
-        private const double ANGULOMASPEQUEÑO = 0.39269908169872414;
-        private const double CIRCULOCOMPLETO = 6.283185307179586;
+        private const double ANGULOMASPEQUEÑO = Math.PI / 8;
+        private const double CIRCULOCOMPLETO = 2 * Math.PI;
         /// <summary>
         /// Static: every circuit and clone shares one start edge, so a new Circuito resets it for
         /// all others.

@@ -40,32 +40,32 @@ namespace GeneradorCircuitos
             pistas[3] = new Pista(40,0,40,anchoPista , 40, 40, 40, 40);
 
             radio = 6;
-            anguloPista = 0.7853981633974483;
+            anguloPista = Math.PI / 4;
             // Curve with inner radius radio: far edge of the outer and inner rails after turning
             // anguloPista, measured from the start.
             pistas[5] = new Pista((radio + anchoPista) * Math.Sin(anguloPista), radio + anchoPista - (radio + anchoPista) * Math.Cos(anguloPista), radio * Math.Sin(anguloPista), radio + anchoPista - radio * Math.Cos(anguloPista), 6.15, 8.34, 15.4, 24.15);
 
-            anguloPista = 0.39269908169872414;
+            anguloPista = Math.PI / 8;
             pistas[4] = new Pista((radio + anchoPista) * Math.Sin(anguloPista), radio + anchoPista - (radio + anchoPista) * Math.Cos(anguloPista), radio * Math.Sin(anguloPista), radio + anchoPista - radio * Math.Cos(anguloPista), 3.075, 4.17, 7.7, 12.075);
 
             // Each larger curve family sits one track width further out.
             radio += anchoPista;
-            anguloPista = 0.7853981633974483;
+            anguloPista = Math.PI / 4;
             pistas[7] = new Pista((radio + anchoPista) * Math.Sin(anguloPista), radio + anchoPista - (radio + anchoPista) * Math.Cos(anguloPista), radio * Math.Sin(anguloPista), radio + anchoPista - radio * Math.Cos(anguloPista), 24.15, 22.46, 29.51, 42.15);
 
-            anguloPista = 0.39269908169872414;
+            anguloPista = Math.PI / 8;
             pistas[6] = new Pista((radio+anchoPista) * Math.Sin(anguloPista), radio + anchoPista - (radio + anchoPista) * Math.Cos(anguloPista), radio * Math.Sin(anguloPista), radio + anchoPista - radio * Math.Cos(anguloPista), 12.075, 11.23, 14.755, 21.075);
 
             radio += anchoPista;
-            anguloPista = 0.39269908169872414;
+            anguloPista = Math.PI / 8;
             pistas[8] = new Pista((radio+anchoPista)*Math.Sin(anguloPista), radio + anchoPista- (radio + anchoPista) * Math.Cos(anguloPista), radio * Math.Sin(anguloPista), radio + anchoPista - radio * Math.Cos(anguloPista) , 42.15, 18.28, 21.81, 60.15);
 
             radio += anchoPista;
-            anguloPista = 0.39269908169872414;
+            anguloPista = Math.PI / 8;
             pistas[9] = new Pista((radio + anchoPista) * Math.Sin(anguloPista), radio + anchoPista - (radio + anchoPista) * Math.Cos(anguloPista), radio * Math.Sin(anguloPista), radio + anchoPista - radio * Math.Cos(anguloPista), 60.15, 25.34, 28.87, 78.15);
 
             radio += anchoPista;
-            anguloPista = 0.19634954084936207;
+            anguloPista = Math.PI / 16;
             pistas[10] = new Pista((radio + anchoPista) * Math.Sin(anguloPista), radio + anchoPista - (radio + anchoPista) * Math.Cos(anguloPista), radio * Math.Sin(anguloPista), radio + anchoPista - radio * Math.Cos(anguloPista), 0, 16.2, 17.96, 0);
 
             calcularNormales();
@@ -93,7 +93,7 @@ namespace GeneradorCircuitos
                     pistasNormales[i,j].p3y = p.p3x * ny + p.p3y * nx;
                     pistasNormales[i,j].p4x = p.p4x * nx - p.p4y * ny;
                     pistasNormales[i,j].p4y = p.p4x * ny + p.p4y * nx;
-                    angulo -= 0.39269908169872414;
+                    angulo -= Math.PI / 8;
                 }
             }
             
@@ -129,7 +129,7 @@ namespace GeneradorCircuitos
                     pistasGiradas[i, j].p3y = p.p3x * ny + p.p3y * nx;
                     pistasGiradas[i, j].p4x = p.p4x * nx - p.p4y * ny;
                     pistasGiradas[i, j].p4y = p.p4x * ny + p.p4y * nx;
-                    angulo -= 0.39269908169872414;
+                    angulo -= Math.PI / 8;
                     
                 }
             }
