@@ -53,7 +53,7 @@ namespace GeneradorCircuitos
             {
                 formularioPrincipal.voyPorEsteCircuito(cir);
             }
-            int ini = aleatorio.Next(0, 11);
+            int ini = aleatorio.Next(0, Pista.cantidadDePistasDiferentes);
             int seleccion = ini;
             do
             {
@@ -97,7 +97,7 @@ namespace GeneradorCircuitos
                     
 
                 }
-                seleccion = (seleccion + 1) % 11;
+                seleccion = (seleccion + 1) % Pista.cantidadDePistasDiferentes;
             } while (seleccion!=ini) ;
         }
 
