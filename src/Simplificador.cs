@@ -20,9 +20,7 @@ namespace GeneradorCircuitos {
 		public List<Circuito> simplificar () {
 			/*** PASO 1: Transforma los circuitos en cadenas canónicas ***/
 			for (int i=0;i<circuitos.Count;i++) {
-				string  c = circuitos [i];
-				string cc = canonizar (c);
-				circuitos [i] = cc;
+				circuitos [i] = canonizar (circuitos [i]);
 			}
 			/*** PASO 2: ordena e ignora los repetidos ***/
 			circuitos.Sort();
